@@ -4,6 +4,8 @@ using FENLEVEL.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(FENLEVEL.BorderlessEntry), typeof(BorderlessEntryRenderer))]
+
 namespace FENLEVEL.Droid
 {
     public class BorderlessEntryRenderer : EntryRenderer

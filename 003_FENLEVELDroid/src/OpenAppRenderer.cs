@@ -3,10 +3,12 @@ using Android.Content;
 using Android.Content.PM;
 using Android.Net;
 
-using FENLEVEL.Models;
+using FENLEVEL;
 using System;
 using System.Threading.Tasks;
 using Environment = System.Environment;
+
+[assembly: Xamarin.Forms.Dependency(typeof(FENLEVEL.Droid.OpenAppRenderer))]
 
 namespace FENLEVEL.Droid
 {

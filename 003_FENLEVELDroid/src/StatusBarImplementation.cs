@@ -1,7 +1,9 @@
 using Android.App;
 using Android.Views;
-using FENLEVEL.Models;
+using FENLEVEL;
 using Xamarin.Forms;
+
+[assembly: Dependency(typeof(FENLEVEL.Droid.StatusBarImplementation))]
 
 namespace FENLEVEL.Droid
 {

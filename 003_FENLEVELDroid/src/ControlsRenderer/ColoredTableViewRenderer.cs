@@ -8,6 +8,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using ListView = Android.Widget.ListView;
 
+[assembly: ExportRenderer(typeof(FENLEVEL.ColoredTableView), typeof(ColoredTableViewRenderer))]
+
 namespace FENLEVEL.Droid.ControlsRenderer
 {
     public class ColoredTableViewRenderer : TableViewRenderer

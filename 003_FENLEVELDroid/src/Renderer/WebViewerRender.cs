@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using Android.App;
 using Android.OS;
 using Android.Webkit;
-using FENLEVEL.Models;
+using FENLEVEL;
 
 using Plugin.DeviceInfo;
 using Xamarin.Forms;
