@@ -307,7 +307,10 @@ namespace Xamarin.Forms.Platform.Android
     /// </summary>
     public class WebViewRenderer : ViewRenderer<WebView, AWebView>
     {
-        bool _ignoreSourceChanges;
+        /// <summary>
+        /// The source this renderer set after a load; setting it again loads nothing.
+        /// </summary>
+        UrlWebViewSource _loadedSource;
 
         public WebViewRenderer(Context context) : base(context)
         {
@@ -325,7 +328,7 @@ namespace Xamarin.Forms.Platform.Android
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             base.OnElementPropertyChanged(sender, e);
-            if (e.PropertyName == WebView.SourceProperty.PropertyName && !_ignoreSourceChanges)
+            if (e.PropertyName == WebView.SourceProperty.PropertyName && Element.Source != _loadedSource)
                 Load();
         }
 
@@ -355,9 +358,8 @@ namespace Xamarin.Forms.Platform.Android
             {
                 var element = _renderer.Element;
                 ((IWebViewController)element).CanGoBack = view.CanGoBack();
-                _renderer._ignoreSourceChanges = true;
-                ((IElementController)element).SetValueFromRenderer(WebView.SourceProperty, new UrlWebViewSource { Url = url });
-                _renderer._ignoreSourceChanges = false;
+                _renderer._loadedSource = new UrlWebViewSource { Url = url };
+                ((IElementController)element).SetValueFromRenderer(WebView.SourceProperty, _renderer._loadedSource);
                 ((IWebViewController)element).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, element.Source, url, WebNavigationResult.Success));
             }
         }

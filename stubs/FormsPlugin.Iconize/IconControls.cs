@@ -1,5 +1,6 @@
 // Stand-in for FormsPlugin.Iconize (not served here): the icon controls the pages use. Icons are
-// not drawn; Icon and IconColor are kept as bindable properties.
+// not drawn; Icon and IconColor are kept as bindable properties (IconToolbarItem's Icon is the
+// ToolbarItem's own).
 using Xamarin.Forms;
 
 namespace FormsPlugin.Iconize
@@ -13,15 +14,8 @@ namespace FormsPlugin.Iconize
 
     public class IconToolbarItem : ToolbarItem
     {
-        public static readonly new BindableProperty IconProperty = BindableProperty.Create(nameof(Icon), typeof(string), typeof(IconToolbarItem));
         public static readonly BindableProperty IconColorProperty = BindableProperty.Create(nameof(IconColor), typeof(Color), typeof(IconToolbarItem), Color.Default);
         public static readonly BindableProperty IsVisibleProperty = BindableProperty.Create(nameof(IsVisible), typeof(bool), typeof(IconToolbarItem), true);
-
-        public new string Icon
-        {
-            get => (string)GetValue(IconProperty);
-            set => SetValue(IconProperty, value);
-        }
 
         public Color IconColor
         {
