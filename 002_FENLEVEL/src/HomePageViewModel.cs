@@ -179,7 +179,6 @@ namespace FENLEVEL.ViewModels
                 // Also reached when no renderer has filled EvaluateJavascript.
                 ErrorMessage = "Die Anmeldung ist fehlgeschlagen. Tippen Sie hier, um es erneut zu versuchen.";
                 IsError = true;
-                IsBusy = false;
             }
         }
 
