@@ -72,7 +72,7 @@ namespace Prism.Navigation
                 foreach (var parameter in parameters ?? new NavigationParameters())
                     segmentParameters[parameter.Key] = parameter.Value;
 
-                var page = (Page)_container.Resolve(_container.GetPageType(parts[0]), new object[] { next }.Where(a => a != null).ToArray());
+                var page = (Page)_container.Resolve(_container.GetPageType(parts[0]), next);
                 // A page whose constructor did not take the next page holds it as its Detail.
                 if (next != null && next.Parent == null && page is FlyoutPage masterDetail)
                     masterDetail.Detail = next;
