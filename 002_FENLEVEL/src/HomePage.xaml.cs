@@ -131,7 +131,8 @@ namespace FENLEVEL
             // so the web view never tries to load the app scheme.
             if (Converter.ToString(e.Url, null).Contains("app://", System.StringComparison.OrdinalIgnoreCase))
             {
-                string appId = Converter.ToString(e.Url, null).Replace("app://", "");
+                string appId = Converter.ToString(e.Url, null).Replace("app://", "", System.StringComparison.OrdinalIgnoreCase);
+                e.Cancel = true;
 
                 switch (Device.RuntimePlatform)
                 {
@@ -143,7 +144,6 @@ namespace FENLEVEL
                         break;
                 }
 
-                e.Cancel = true;
                 return;
             }
 

@@ -9,14 +9,10 @@ namespace FENLEVEL.Droid
 {
     public class StatusBarImplementation : IStatusBar
     {
-        private WindowManagerFlags _originalFlags;
-
         public void HideStatusBar()
         {
             var activity = (Activity)Forms.Context;
             var attrs = activity.Window.Attributes;
-            // Saves the flags before adding Fullscreen so ShowStatusBar can restore them exactly.
-            _originalFlags = attrs.Flags;
             attrs.Flags |= WindowManagerFlags.Fullscreen;
             // The changed attributes take effect only once assigned back to the window.
             activity.Window.Attributes = attrs;
@@ -26,8 +22,8 @@ namespace FENLEVEL.Droid
         {
             var activity = (Activity)Forms.Context;
             var attrs = activity.Window.Attributes;
-            // Calling this before HideStatusBar assigns the default, empty flag set.
-            attrs.Flags = _originalFlags;
+            // Clears only Fullscreen, so the window's other flags stay as they are.
+            attrs.Flags &= ~WindowManagerFlags.Fullscreen;
             activity.Window.Attributes = attrs;
         }
     }

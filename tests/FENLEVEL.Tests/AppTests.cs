@@ -26,6 +26,13 @@ namespace FENLEVEL.Tests
             Assert.Same(navigation.CurrentPage, activity.PageOnScreen);
             Assert.True(activity.Window.Attributes.Flags.HasFlag(WindowManagerFlags.Fullscreen));
 
+            // Showing the status bar, even after a second hide, clears only Fullscreen.
+            const WindowManagerFlags hardwareAccelerated = (WindowManagerFlags)0x01000000;
+            App.StatusBarService.HideStatusBar();
+            activity.Window.Attributes = new WindowManagerLayoutParams { Flags = activity.Window.Attributes.Flags | hardwareAccelerated };
+            App.StatusBarService.ShowStatusBar();
+            Assert.Equal(hardwareAccelerated, activity.Window.Attributes.Flags);
+
             // Home needs both values.
             Settings.Username = "max";
             Assert.IsType<SettingsPage>(Start(Android.App.Application.Context.FilesDir).PageOnScreen);

@@ -20,11 +20,13 @@ namespace FENLEVEL.Droid.Renderer
 			{
 				CookieManager.Instance.SetAcceptCookie(true);
 
-				// API 19 and above only.
+#if DEBUG
+				// API 19 and above only; debug builds alone let a debugger inspect the pages.
 				if ((int) Build.VERSION.SdkInt >= 19)
 				{
 					global::Android.Webkit.WebView.SetWebContentsDebuggingEnabled(true);
 				}
+#endif
 			}
 			catch (Exception)
 			{
@@ -57,13 +59,15 @@ namespace FENLEVEL.Droid.Renderer
 			{
 				// The script result arrives in a Java callback, so this event bridges it back to
 				// the awaiting caller.
-				System.Threading.ManualResetEvent reset = new System.Threading.ManualResetEvent(false);
+				using System.Threading.ManualResetEvent reset = new System.Threading.ManualResetEvent(false);
 				var response = string.Empty;
 
 				Device.BeginInvokeOnMainThread(() =>
 				{
 					// EvaluateJavascript must run on the UI thread; if the control is gone, no
-					// callback fires and the wait below never ends.
+					// callback fires, so the wait below is released at once.
+					if (Control == null)
+						reset.Set();
 					Control?.EvaluateJavascript(js, new JavascriptCallback((r) =>
 					{
 						response = r;
