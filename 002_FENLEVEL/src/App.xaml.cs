@@ -97,7 +97,7 @@ namespace FENLEVEL
 
 			// Parameters containing "Main" are used as full routes; anything else is a page name
 			// under the navigation page, so "Web" becomes "Navigation/Web/".
-			var path = parameter.Contains("Main") ? $"{parameter}" : $"Navigation/{parameter}/";
+			var path = parameter.Contains("Main") ? parameter : $"Navigation/{parameter}/";
 			NavigationService.NavigateAsync(path);
 			// NavigateAsync is not awaited, so listeners may get the path before navigation
 			// finishes.

@@ -92,7 +92,7 @@ namespace FENLEVEL
             viewModel.PreviousUrl = viewModel.CurrentUrl;
             viewModel.CurrentUrl = e.Url;
 
-            if (Converter.ToString(viewModel.CurrentUrl, null).Equals(HomePageViewModel.LocalUrl, System.StringComparison.Ordinal))
+            if (Converter.ToString(viewModel.CurrentUrl).Equals(HomePageViewModel.LocalUrl, System.StringComparison.Ordinal))
             {
                 // A new arrival on the start page, or a forced login, triggers sign-in; repeated
                 // Navigated events for the same URL do not.
@@ -100,7 +100,7 @@ namespace FENLEVEL
                 {
                     // After a logout link was followed, the start page stays signed out instead of
                     // logging back in.
-                    if ((viewModel.UserLoggedOut == false))
+                    if (viewModel.UserLoggedOut == false)
                     {
                         viewModel.LoginCommand.Execute();
                         forceLogin = false;
@@ -110,7 +110,7 @@ namespace FENLEVEL
 
             // Back is hidden on the dashboard and on any page outside the portal, so the toolbar
             // cannot leave the dashboard or step back through foreign pages.
-            if (Converter.ToString(e.Url, null) == "https://portal.example/tenant/su-dashboard" || !(Converter.ToString(e.Url, null).Contains("https://portal.example/")))
+            if (Converter.ToString(e.Url) == "https://portal.example/tenant/su-dashboard" || !Converter.ToString(e.Url).Contains("https://portal.example/"))
             {
                 viewModel.CanGoBackward = false;
             }
@@ -129,9 +129,9 @@ namespace FENLEVEL
 
             // App links are launched through the platform service and the navigation is cancelled,
             // so the web view never tries to load the app scheme.
-            if (Converter.ToString(e.Url, null).Contains("app://", System.StringComparison.OrdinalIgnoreCase))
+            if (Converter.ToString(e.Url).Contains("app://", System.StringComparison.OrdinalIgnoreCase))
             {
-                string appId = Converter.ToString(e.Url, null).Replace("app://", "", System.StringComparison.OrdinalIgnoreCase);
+                string appId = Converter.ToString(e.Url).Replace("app://", "", System.StringComparison.OrdinalIgnoreCase);
                 e.Cancel = true;
 
                 switch (Device.RuntimePlatform)
@@ -149,7 +149,7 @@ namespace FENLEVEL
 
             // Any URL not containing the start page address opens outside the app and is cancelled
             // here.
-            if (!(Converter.ToString(e.Url, null).Contains(HomePageViewModel.LocalUrl)))
+            if (!Converter.ToString(e.Url).Contains(HomePageViewModel.LocalUrl))
             {
                 viewModel.OpenWebPageCommand.Execute(e.Url);
                 e.Cancel = true;
@@ -158,12 +158,12 @@ namespace FENLEVEL
 
             // Any in-portal URL containing "logout" marks the user as logged out until the view
             // model resets the flag.
-            if (Converter.ToString(e.Url, null).Contains("logout"))
+            if (Converter.ToString(e.Url).Contains("logout"))
             {
                 viewModel.UserLoggedOut = true;
             }
 
-            if (Converter.ToString(e.Url, null) == "https://portal.example/tenant/su-dashboard" || !(Converter.ToString(e.Url, null).Contains("https://portal.example/")))
+            if (Converter.ToString(e.Url) == "https://portal.example/tenant/su-dashboard" || !Converter.ToString(e.Url).Contains("https://portal.example/"))
             {
                 viewModel.CanGoBackward = false;
             }
@@ -183,10 +183,10 @@ namespace FENLEVEL
             if (!(BindingContext is HomePageViewModel))
                 return true;
 
-            if (!(webView.Source is UrlWebViewSource val))
+            if (!(webView.Source is UrlWebViewSource urlSource))
                 return true;
 
-            if (val.Url == "https://portal.example/tenant/su-dashboard")
+            if (urlSource.Url == "https://portal.example/tenant/su-dashboard")
                 return true;
 
             if (webView.CanGoBack)
