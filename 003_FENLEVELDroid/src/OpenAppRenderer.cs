@@ -6,7 +6,6 @@ using Android.Net;
 using FENLEVEL;
 using System;
 using System.Threading.Tasks;
-using Environment = System.Environment;
 
 [assembly: Xamarin.Forms.Dependency(typeof(FENLEVEL.Droid.OpenAppRenderer))]
 

@@ -39,6 +39,8 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
+        Kitkat = 19,
+        Lollipop = 21,
         Q = 29,
     }
 

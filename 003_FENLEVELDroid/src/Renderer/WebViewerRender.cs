@@ -22,7 +22,7 @@ namespace FENLEVEL.Droid.Renderer
 
 #if DEBUG
 				// API 19 and above only; debug builds alone let a debugger inspect the pages.
-				if ((int) Build.VERSION.SdkInt >= 19)
+				if (Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat)
 				{
 					global::Android.Webkit.WebView.SetWebContentsDebuggingEnabled(true);
 				}
@@ -45,7 +45,7 @@ namespace FENLEVEL.Droid.Renderer
 
 			// Third-party cookie control exists from API 21; older versions accept them by
 			// default.
-			if ((int) Build.VERSION.SdkInt >= 21)
+			if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
 			{
 				CookieManager.Instance.SetAcceptThirdPartyCookies(Control, true);
 			}
